@@ -10,11 +10,11 @@ namespace AuroraMotor
 {
 
     [Obsolete("고정부 Motor 클래스 사용중단. AuroraMotor 상속해서 쓰세요")]
-    public class MotorMock : Motor
+    public class MotorMock : AuroraMotorBase
     {
         protected Logger LOG = new Logger("MotorMock");
 
-        public class Config : Motor.BaseConfig
+        public class Config : BaseConfig
         {
             public const double AXIS_VEL_RANGE_FROM = 1.0;
             public const double AXIS_VEL_RANGE_TO = 1000.0;
@@ -43,8 +43,8 @@ namespace AuroraMotor
         public static Config GetMotorConfig()
         {
             var config = new Config();
-            config.MoveRange = (-1000.0, 1000.0);
-            config.VelocityRange = (0u, 10000u);
+            config.PosLimit = (-1000.0, 1000.0);
+            config.VelLimit = (0.0, 10000.0);
             return config;
         }
 
@@ -119,7 +119,7 @@ namespace AuroraMotor
             return MotorDirection < 0;
         }
 
-        public override double GetCurrentPosition()
+        public override double GetActualPos()
         {
             if (IsMoving())
                 CalculateCurrentPos();
@@ -129,7 +129,7 @@ namespace AuroraMotor
 
         public void UpdateCurrentPosition()
         {
-            CurPosition = GetCurrentPosition();
+            CurPosition = GetActualPos();
         }
 
         public void UpdateMovingStatus()
@@ -145,14 +145,14 @@ namespace AuroraMotor
         public int Move(double pos, double velocity, double acceleration, TargetPosType targetPosType = TargetPosType.Absolute)
         {
 
-            SetVelocity((uint)velocity);
+            SetTargetSPD(velocity);
             SetAcceleration(acceleration);
-            SetTargetPosition(pos, targetPosType);
+            SetTargetPos(pos, targetPosType);
 
             return Move();
         }
 
-        public override int SetTargetPosition(double targetPos, TargetPosType targetPosType = TargetPosType.Absolute)
+        public override int SetTargetPos(double targetPos, TargetPosType targetPosType = TargetPosType.Absolute)
         {
             if (targetPosType == TargetPosType.Absolute)
             {
@@ -166,18 +166,18 @@ namespace AuroraMotor
             }
             else
             {
-                var cur = GetCurrentPosition();
-                return SetTargetPosition(cur + targetPos, TargetPosType.Absolute);
+                var cur = GetActualPos();
+                return SetTargetPos(cur + targetPos, TargetPosType.Absolute);
             }
 
             return (int)eErrorCode.OK;
         }
         protected bool CheckInsidePos(double value)
         {
-            return ((_Config.MoveRange.Min - _Config.INPOS_GAP < value) && (value < _Config.MoveRange.Max + _Config.INPOS_GAP));
+            return ((_Config.PosLimit.Min - _Config.INPOS_GAP < value) && (value < _Config.PosLimit.Max + _Config.INPOS_GAP));
         }
 
-        public override int SetVelocity(uint level)
+        public override int SetTargetSPD(double level)
         {
             if (level < _Config.AXIS_VEL_RANGE.Min || level > _Config.AXIS_VEL_RANGE.Max)
             {
@@ -204,13 +204,14 @@ namespace AuroraMotor
 
             MotorDirection = mMoveIncrement > 0 ? 1 : -1;
 
-            Velocity = GetVelocity();
+            Velocity = GetTargetSPD();
 
             mIsMoving = true;
 
             mMoveStartTime = DateTime.Now;
 
             IsAxisMoving = true;
+            NotifyMoved(this);
             return 0;
         }
 
@@ -251,6 +252,11 @@ namespace AuroraMotor
             return Stop();
         }
 
+        public override int StopJog()
+        {
+            return JogStop();
+        }
+
         public override int Stop()
         {
             if (mIsMoving || mIsJogging)
@@ -280,22 +286,32 @@ namespace AuroraMotor
             return mAlarmList;
         }
 
-        public override Range<double> GetMoveRange()
+        public override Range2<double> GetPosLimit()
         {
-            return _Config.MoveRange;
+            return _Config.PosLimit;
         }
 
-        public override Range<uint> GetVelocityRange()
+        public override Range<double> GetVelLimit()
         {
-            return _Config.VelocityRange;
+            return _Config.VelLimit;
         }
 
-        public override uint GetVelocity()
+        public override double GetTargetSPD()
         {
-            return (uint)Velocity;
+            return Velocity;
         }
 
-        public override Double GetTargetPosition()
+        public override double GetActualVel()
+        {
+            return IsMoving() ? MotorDirection * Velocity : 0;
+        }
+
+        public override bool IsTargetPosLimit()
+        {
+            return !CheckInsidePos(GetActualPos());
+        }
+
+        public override Double GetTargetPos()
         {
 
             return TargetPos;
@@ -320,10 +336,11 @@ namespace AuroraMotor
             mIsHomeCompleted = false;
             MotorDirection = -1;
 
-            Velocity = GetVelocity();
+            Velocity = GetTargetSPD();
 
             mIsHoming = true;
             mMoveStartTime = DateTime.Now;
+            NotifyMoved(this);
             return 0;
         }
 
@@ -337,8 +354,25 @@ namespace AuroraMotor
             mIsJogging = true;
             IsAxisMoving = true;
             mMoveStartTime = DateTime.Now;
+            NotifyMoved(this);
 
             return 0;
+        }
+
+        public override int SetJogSPD(eJogSpeed jogSPD)
+        {
+            _Config.JogSPD = (int)jogSPD;
+            return 0;
+        }
+
+        public override int Jog(int direction)
+        {
+            switch ((eJogSpeed)_Config.JogSPD)
+            {
+                case eJogSpeed.H: return Jog(direction, _Config.JogHighVel);
+                case eJogSpeed.M: return Jog(direction, _Config.JogMidVel);
+                default: return Jog(direction, _Config.JogLowVel);
+            }
         }
 
         public override int JogIncrement(double increment, double velocity)
@@ -353,6 +387,7 @@ namespace AuroraMotor
             mIsMoving = true;
             IsAxisMoving = true;
             mMoveStartTime = DateTime.Now;
+            NotifyMoved(this);
 
             return 0;
         }
@@ -405,6 +440,7 @@ namespace AuroraMotor
                         mAlarmList.Add("NOT: (-) over travel");
 
                     mIsJogging = false;
+                    IsAxisMoving = false;
                 }
 
             }
