@@ -38,6 +38,8 @@ namespace AuroraMotor.Views
             InitializeComponent();
 
             DataContext = ViewModel;
+            Loaded += (s, e) => ViewModel.CMD_ViewLoaded.Execute(null);
+            Unloaded += (s, e) => ViewModel.CMD_ViewUnloaded.Execute(null);
         }
 
         #endregion
