@@ -51,6 +51,8 @@ namespace AuroraMotor
         [Category("Dynamic Motion limits")]
         public Range<double> VelLimit { get; set; }
 
+        public double DefaultVelocity { get; set; } = 100.0;
+
         [Category("Jog Speed")]
         public int JogSPD { get; set; } = 0;
 

@@ -66,7 +66,7 @@ namespace AuroraMotor.Views
             try
             {
                 BaseConfig mCfg = (BaseConfig)Application.Current.AuroraEnv().DeviceManager.GetDeviceConfig(_motor.DeviceId);
-                double vel = 0;
+                double vel = mCfg.DefaultVelocity;
                 if (vel <= 0)
                 {
                     Logger.W($"Invalid Velocity({vel}). Check default velocity of the motor device config.");
