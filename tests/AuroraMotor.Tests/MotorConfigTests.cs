@@ -16,6 +16,9 @@ namespace AuroraMotor.Tests
             Assert.Equal(new[] { "IsPosLimited" }, changed);
             Assert.Equal(-double.MaxValue, config.PosLimit.Min);
             Assert.Equal(double.MaxValue, config.PosLimit.Max);
+
+            var fresh = new BaseConfig { IsPosLimited = false };
+            Assert.Equal(double.MaxValue, fresh.PosLimit.Max);
         }
 
         [Fact]

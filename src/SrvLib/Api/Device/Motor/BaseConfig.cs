@@ -18,7 +18,7 @@ namespace AuroraMotor
         public bool ReverseDirection { get; set; } = false;
 
 
-        private Range2<double> _PosLimit;
+        private Range2<double> _PosLimit = new Range2<double>();
 
         [Category("Position limits")]
         public Range2<double> PosLimit
