@@ -72,6 +72,11 @@ namespace AuroraMotor.Tests
 
             Assert.Equal(-3000000, motor.SetTargetSPD(1001));
             Assert.Equal(300, motor.GetTargetSPD());
+
+            var mock = (MotorMock)motor;
+            Assert.Equal(-3000000, mock.Move(1000.5, 300, 200));
+            Assert.Equal(-3000000, mock.Move(10, 1001, 200));
+            Assert.False(motor.IsMoving());
         }
 
         [Fact]

@@ -145,9 +145,13 @@ namespace AuroraMotor
         public int Move(double pos, double velocity, double acceleration, TargetPosType targetPosType = TargetPosType.Absolute)
         {
 
-            SetTargetSPD(velocity);
+            int res = SetTargetSPD(velocity);
+            if (res != (int)eErrorCode.OK)
+                return res;
             SetAcceleration(acceleration);
-            SetTargetPos(pos, targetPosType);
+            res = SetTargetPos(pos, targetPosType);
+            if (res != (int)eErrorCode.OK)
+                return res;
 
             return Move();
         }
