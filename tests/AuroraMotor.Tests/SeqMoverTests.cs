@@ -37,6 +37,7 @@ namespace AuroraMotor.Tests
             Assert.Equal(-3000000, mMover.SetMoveParam(2000.0, 100.0));
             Assert.Equal(-3000000, mMover.SetMoveParam(1, 2000.0));
             Assert.Equal(-3000000, mMover.SetMoveParam(1, 2000.0, 100.0));
+            Assert.Equal(-3000000, mMover.SetMoveParam(1, 30.0, 5000.0));
         }
 
         [Fact]

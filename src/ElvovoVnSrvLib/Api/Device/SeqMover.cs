@@ -88,9 +88,11 @@ namespace AuroraMotor
         {
             if(tarSPD > 0)
 			{
-                Motors[motorIdx].SetTargetSPD(tarSPD);
+                var res = Motors[motorIdx].SetTargetSPD(tarSPD);
+                if (res != (int) eErrorCode.OK)
+                    return res;
             
-                var res = Motors[motorIdx].SetTargetPos(position, Movetype);
+                res = Motors[motorIdx].SetTargetPos(position, Movetype);
                 if (res != (int) eErrorCode.OK)
                     return res;
             }
