@@ -72,8 +72,8 @@ namespace AuroraMotor.Views
                     Logger.W($"Invalid Velocity({vel}). Check default velocity of the motor device config.");
                 }
 
-                _motor?.SetTargetSPD(vel);
-                _motor?.SetTargetPos(target, type);
+                if (_motor?.SetTargetSPD(vel) != 0 || _motor?.SetTargetPos(target, type) != 0)
+                    return;
                 _motor?.Move();
 
                 Logger.D($"{_motor.DeviceId} Move");

@@ -275,8 +275,8 @@ namespace AuroraMotor.Views
                 double vel = this.JogVelocity;
 
 
-                Motor?.SetTargetSPD(vel);
-                Motor?.SetTargetPos(step, TargetPosType.Relative);
+                if (Motor?.SetTargetSPD(vel) != 0 || Motor?.SetTargetPos(step, TargetPosType.Relative) != 0)
+                    return;
                 Motor?.Move();
 
 
