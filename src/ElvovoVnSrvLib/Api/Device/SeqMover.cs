@@ -71,7 +71,7 @@ namespace AuroraMotor
             }
             else 
             {
-                return 30300;
+                return (int) eMoverErrCode.TargetSPDIsZero;
             }
 
             return (int) eErrorCode.OK;
@@ -98,7 +98,7 @@ namespace AuroraMotor
             }
             else 
             {
-                return 30300;
+                return (int) eMoverErrCode.TargetSPDIsZero;
             }
 
             return (int) eErrorCode.OK;
