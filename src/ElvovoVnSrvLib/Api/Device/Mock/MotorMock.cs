@@ -276,7 +276,7 @@ namespace AuroraMotor
 
         public override bool IsAlarm()
         {
-            return (mAlarmList.Count() != 0) ? true : false;
+            return mAlarmList.Count != 0;
         }
 
         public override int ClearAlarm()
