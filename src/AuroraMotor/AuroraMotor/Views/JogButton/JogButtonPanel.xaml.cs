@@ -24,7 +24,7 @@ namespace AuroraMotor.Views
         }
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void OnPropertyChage([CallerMemberName] string name = null)
+        protected void OnPropertyChanged([CallerMemberName] string name = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
@@ -36,7 +36,7 @@ namespace AuroraMotor.Views
             set
             {
                 this.useStep = value;
-                OnPropertyChage("UseStep");
+                OnPropertyChanged("UseStep");
             }
         }
 
@@ -131,9 +131,9 @@ namespace AuroraMotor.Views
             get { return (JogImageType)GetValue(JogImageTypeProperty); }
         }
 
-        public static readonly DependencyProperty JogImageTypeProperty = DependencyProperty.Register("JogImageType", typeof(JogImageType), typeof(JogButtonPanel), new UIPropertyMetadata(JogImageType.Default, JogImgeTypeChanged));
+        public static readonly DependencyProperty JogImageTypeProperty = DependencyProperty.Register("JogImageType", typeof(JogImageType), typeof(JogButtonPanel), new UIPropertyMetadata(JogImageType.Default, JogImageTypeChanged));
 
-        private static void JogImgeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void JogImageTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             JogButtonPanel jogButtonPanel = (JogButtonPanel)d;
             jogButtonPanel.UpdateImage((JogImageType)e.NewValue);

@@ -114,19 +114,19 @@ namespace AuroraMotor.Views
 
         }
 
-        private void OnRbJogUnitLowClciked(object sender, RoutedEventArgs e)
+        private void OnRbJogUnitLowClicked(object sender, RoutedEventArgs e)
         {
             JogVelIndex = 0;
             this.JogVelocity = this.LowVelocity;
         }
 
-        private void OnRbJogUnitMiddleClciked(object sender, RoutedEventArgs e)
+        private void OnRbJogUnitMiddleClicked(object sender, RoutedEventArgs e)
         {
             JogVelIndex = 1;
             this.JogVelocity = this.MidVelocity;
         }
 
-        private void OnRbJogUnitHighClciked(object sender, RoutedEventArgs e)
+        private void OnRbJogUnitHighClicked(object sender, RoutedEventArgs e)
         {
             JogVelIndex = 2;
             this.JogVelocity = this.HighVelocity;
