@@ -171,11 +171,7 @@ namespace AuroraMotor.Views
             if (Motor == null) return;
             if (!UseStep)
             {
-                BaseConfig mCfg = (BaseConfig)Application.Current.AuroraEnv().DeviceManager.GetDeviceConfig(Motor.DeviceId);
-
-                double vel = this.JogVelocity;
-
-                Motor?.Jog(-1, vel);
+                Motor?.Jog(-1, this.JogVelocity);
 
                 ((Button)sender).CaptureMouse();
                 e.Handled = true;
@@ -187,11 +183,7 @@ namespace AuroraMotor.Views
             if (Motor == null) return;
             if (!UseStep)
             {
-                BaseConfig mCfg = (BaseConfig)Application.Current.AuroraEnv().DeviceManager.GetDeviceConfig(Motor.DeviceId);
-
-                double vel = this.JogVelocity;
-
-                Motor?.Jog(1, vel);
+                Motor?.Jog(1, this.JogVelocity);
 
                 ((Button)sender).CaptureMouse();
                 e.Handled = true;
@@ -271,11 +263,7 @@ namespace AuroraMotor.Views
         {
             try
             {
-                BaseConfig mCfg = (BaseConfig)Application.Current.AuroraEnv().DeviceManager.GetDeviceConfig(Motor.DeviceId);
-                double vel = this.JogVelocity;
-
-
-                if (Motor?.SetTargetSPD(vel) != 0 || Motor?.SetTargetPos(step, TargetPosType.Relative) != 0)
+                if (Motor?.SetTargetSPD(this.JogVelocity) != 0 || Motor?.SetTargetPos(step, TargetPosType.Relative) != 0)
                     return;
                 Motor?.Move();
 
